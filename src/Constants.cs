@@ -129,7 +129,11 @@ public class Constants
 		WalkRight = 5,
 		StopWalk = 6,
 		Sprint = 7,
-		Demo = 8
+		Demo = 8,
+		Shoot = 9,
+		Reload = 10,
+		Throw = 11,
+		Death = 12
 	}
 
 	public enum PlayerItems{
