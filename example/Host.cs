@@ -21,9 +21,13 @@ public class Host
 		gui = root.FindChild("GUICanvas");
 	}
 
-	public static void Run(float seconds)
+	// Runs the frames of that many seconds, with the touch held in each.
+	public static void Run(float seconds, Action touch = null)
 	{
-		for (int i = (int)Math.Round(seconds / Level.Frame); i > 0; i--) Engine.Step(Level.Frame);
+		for (int i = (int)Math.Round(seconds / Level.Frame); i > 0; i--) {
+			touch?.Invoke();
+			Engine.Step(Level.Frame);
+		}
 	}
 
 	// Does one command; says why when the touch did nothing.
@@ -78,10 +82,9 @@ public class Host
 	string Fire(float seconds)
 	{
 		if (!Usable("Fire")) return "Fire is hidden or inactive";
-		for (int i = (int)Math.Round(seconds / Level.Frame); i > 0; i--) {
+		Run(seconds, () => {
 			if (Usable("Fire")) game.Shoot_OnDown();
-			Engine.Step(Level.Frame);
-		}
+		});
 		game.Shoot_OnUp();
 		return null;
 	}
