@@ -20,6 +20,7 @@ public class PlayerController : MonoBehaviour
 
 	private Animator ani;
 	private GameObject gameController;
+	private Transform cam;
 	private Transform rightHand;
 	private GunController gun;
 	private int ammo;
@@ -34,6 +35,7 @@ public class PlayerController : MonoBehaviour
 	{
 		ani = GetComponent<Animator> ();
 		gameController = GameObject.Find ("GameController");
+		cam = Camera.main.transform;
 		rightHand = GameObject.FindWithTag (Constants.ObjectTags.PlayerRightHand).transform;
 	}
 
@@ -114,7 +116,7 @@ public class PlayerController : MonoBehaviour
 			Transform enemy = hit.transform.root;
 			Hashtable info = new Hashtable ();
 			info.Add ("bodyPart", hit.collider.name);
-			info.Add ("collisionAngle", Vector3.Angle (Camera.main.transform.forward, enemy.forward));
+			info.Add ("collisionAngle", Vector3.Angle (cam.forward, enemy.forward));
 			info.Add ("damage", gun.damage);
 			enemy.SendMessage ("On_Hit_Bullet", info);
 		}
@@ -161,7 +163,6 @@ public class PlayerController : MonoBehaviour
 		}
 
 		// The blast goes off where the aim meets something within range, else at the range's end.
-		Transform cam = Camera.main.transform;
 		Vector3 point = cam.position + cam.forward * throwRange;
 		RaycastHit hit;
 		if (Aim (out hit, throwRange)) {
@@ -178,7 +179,6 @@ public class PlayerController : MonoBehaviour
 
 	private bool Aim (out RaycastHit hit, float distance)
 	{
-		Transform cam = Camera.main.transform;
 		return Physics.Raycast (cam.position, cam.forward, out hit, distance, Constants.BulletCollisionLayerMask);
 	}
 

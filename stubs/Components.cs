@@ -39,7 +39,7 @@ namespace UnityEngine
 				Vector3 toCentre = c.transform.position - origin;
 				float along = Vector3.Dot(toCentre, dir);
 				float outside = Vector3.Dot(toCentre, toCentre) - c.radius * c.radius;
-				float gap = c.radius * c.radius - (Vector3.Dot(toCentre, toCentre) - along * along);
+				float gap = along * along - outside;
 				if (outside <= 0f || gap < 0f) continue;
 				float distance = along - (float)System.Math.Sqrt(gap);
 				if (distance < 0f || distance > hitInfo.distance) continue;

@@ -79,7 +79,7 @@ namespace UnityEngine
 
 		public T GetComponentInParent<T>() where T : class
 		{
-			for (Transform t = transform; t != null; t = t.parent)
+			foreach (Transform t in transform.Upwards())
 				if (t.GetComponent<T>() is T found) return found;
 			return null;
 		}
@@ -88,16 +88,15 @@ namespace UnityEngine
 		public static GameObject Find(string name) => Engine.All().FirstOrDefault(t => t.name == name)?.gameObject;
 		public static GameObject FindWithTag(string tag) => Engine.All().FirstOrDefault(t => t.gameObject.tag == tag)?.gameObject;
 
-		public void SendMessage(string method, object value = null)
-		{
-			if (!Deliver(method, value)) Debug.LogError("SendMessage " + method + " has no receiver!");
-		}
+		public void SendMessage(string method, object value = null) => Send("SendMessage", new[] { transform }, method, value);
+		public void BroadcastMessage(string method, object value = null) => Send("BroadcastMessage", transform.Tree(), method, value);
 
-		public void BroadcastMessage(string method, object value = null)
+		// With no receiver on any of the objects, an error is logged, as Unity does.
+		internal static void Send(string kind, IEnumerable<Transform> objects, string method, object value)
 		{
 			bool received = false;
-			foreach (Transform t in transform.Tree().ToList()) received |= t.gameObject.Deliver(method, value);
-			if (!received) Debug.LogError("BroadcastMessage " + method + " has no receiver!");
+			foreach (Transform t in objects.ToList()) received |= t.gameObject.Deliver(method, value);
+			if (!received) Debug.LogError(kind + " " + method + " has no receiver!");
 		}
 
 		// Calls the method, private ones too, on each script of this object that has it.
@@ -150,11 +149,7 @@ namespace UnityEngine
 		public void SendMessage(string method, object value = null) => gameObject.SendMessage(method, value);
 
 		public void SendMessageUpwards(string method, object value = null)
-		{
-			bool received = false;
-			for (Transform t = transform; t != null; t = t.parent) received |= t.gameObject.Deliver(method, value);
-			if (!received) Debug.LogError("SendMessageUpwards " + method + " has no receiver!");
-		}
+			=> GameObject.Send("SendMessageUpwards", transform.Upwards(), method, value);
 	}
 
 	// Positions and rotations go through the parent; scale is only kept. Setting parent keeps the
@@ -196,6 +191,12 @@ namespace UnityEngine
 		public void LookAt(Vector3 worldPosition) => forward = worldPosition - position;
 		public Transform FindChild(string name) => children.FirstOrDefault(c => c.name == name);
 		public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
+
+		// This object and its parents.
+		internal IEnumerable<Transform> Upwards()
+		{
+			for (Transform t = this; t != null; t = t._parent) yield return t;
+		}
 
 		// This object and its descendants, while active.
 		internal IEnumerable<Transform> Tree()
