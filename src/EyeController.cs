@@ -66,6 +66,7 @@ public class EyeController : MonoBehaviour {
 
 	void OnDeath()
 	{
+		CancelInvoke ("Ready");
 		CancelInvoke ("Look");
 	}
 }

@@ -21,9 +21,11 @@ public static class  UnityAdsRewarded{
 		var options = new ShowOptions {
 			resultCallback = HandleShowResult
 		};
-		// When no ad is ready, nothing is shown and the callback never fires.
+		// When no ad is ready, nothing is shown and the callback gets Failed.
 		if ((Advertisement.IsReady ("rewardedVideo"))) {
 			Advertisement.Show("rewardedVideo", options);
+		} else {
+			HandleShowResult (ShowResult.Failed);
 		}
     }
 

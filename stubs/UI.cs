@@ -29,11 +29,12 @@ namespace UnityEngine.Advertisements
 		public Action<ShowResult> resultCallback;
 	}
 
-	// Shows no ad: each one ends at once with the result below.
+	// Shows no ad: each one ends at once with the result below; ready is false only when a test sets it.
 	public static class Advertisement
 	{
 		public static ShowResult result = ShowResult.Finished;
-		public static bool IsReady(string placementId) => true;
+		public static bool ready = true;
+		public static bool IsReady(string placementId) => ready;
 		public static void Show(string placementId, ShowOptions options) => options.resultCallback(result);
 	}
 }

@@ -200,16 +200,19 @@ public class JobTests : Scene
 	}
 
 	[Theory]
-	[InlineData(ShowResult.Finished, "ad Completed")]
-	[InlineData(ShowResult.Skipped, "ad Skipped")]
-	[InlineData(ShowResult.Failed, "ad Failed")]
-	public void RewardedVideoReportsItsResult(ShowResult result, string said)
+	[InlineData(true, ShowResult.Finished, "ad Completed")]
+	[InlineData(true, ShowResult.Skipped, "ad Skipped")]
+	[InlineData(true, ShowResult.Failed, "ad Failed")]
+	[InlineData(false, ShowResult.Finished, "ad Failed")]
+	public void RewardedVideoReportsItsResult(bool ready, ShowResult result, string said)
 	{
 		Start();
+		Advertisement.ready = ready;
 		Advertisement.result = result;
 		try {
 			Assert.Equal(said, Do("ad"));
 		} finally {
+			Advertisement.ready = true;
 			Advertisement.result = ShowResult.Finished;
 		}
 	}
