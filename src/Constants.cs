@@ -160,10 +160,10 @@ public class Constants
 		
 		// Keys are the Gun enum values, and Add throws if a key repeats.
 		GUN_PATH = new Hashtable();
-		GUN_PATH.Add(1, "Prefabs/Rifiles/AK-47");
-		GUN_PATH.Add(2, "Prefabs/Rifiles/AK-74U");
-		GUN_PATH.Add(3, "Prefabs/Rifiles/M4A1");
-		GUN_PATH.Add(4, "Prefabs/Rifiles/UMP-45");
+		GUN_PATH.Add((int)Gun.AK47, "Prefabs/Rifiles/AK-47");
+		GUN_PATH.Add((int)Gun.AK74U, "Prefabs/Rifiles/AK-74U");
+		GUN_PATH.Add((int)Gun.M4A1, "Prefabs/Rifiles/M4A1");
+		GUN_PATH.Add((int)Gun.UMP45, "Prefabs/Rifiles/UMP-45");
 		
 		PROPS_PATH = new Hashtable();
 		PROPS_PATH.Add("Health", "Prefabs/Props/EnemyHealth");

@@ -47,7 +47,7 @@ public class EnemyController : MonoBehaviour
 
 		gameController = GameObject.Find ("GameController");
 
-		status = 0;
+		status = (int)Constants.EnemyStatus.Alive;
 
 		playerCollision = false;
 		pathComplete = true;
@@ -201,13 +201,12 @@ public class EnemyController : MonoBehaviour
 
 	void OnCollider (Collider collider)
 	{
-		// Layer 8 is the hunter; the same number is used in the eye's raycast mask.
-		if (collider.gameObject.layer == 8) {//hunter
+		if (collider.gameObject.layer == (int)Constants.ObjectLayers.Player) {
 
 			StopAllMoving ();
 
-			// Player status 1 means he is down, so the enemy eats instead of attacking.
-			if (player.GetComponent<PlayerController> ().status == 1) {
+			// A downed player is eaten instead of attacked.
+			if (player.GetComponent<PlayerController> ().status == (int)Constants.PlayerStatus.Death) {
 				//eat body
 				ani.SetTrigger (Constants.EnemyAniStatus.Biting.ToString ());
 			} else {
@@ -215,8 +214,8 @@ public class EnemyController : MonoBehaviour
 				playerCollision = true;
 				ani.SetTrigger (Constants.EnemyAniStatus.Attack.ToString ());
 			}
-		} else if (collider.gameObject.layer == 15) {
-			if (player.GetComponent<PlayerController> ().status != 1) {
+		} else if (collider.gameObject.layer == (int)Constants.ObjectLayers.Dead) {
+			if (player.GetComponent<PlayerController> ().status != (int)Constants.PlayerStatus.Death) {
 				RunToDestination ();
 			}
 		}
@@ -225,7 +224,7 @@ public class EnemyController : MonoBehaviour
 	void On_Hit_Bullet (Hashtable message)
 	{
 		// Hits on a dead enemy are ignored, so Death and the death report run only once.
-		if (status == 1) {
+		if (status == (int)Constants.EnemyStatus.Death) {
 			return;
 		}
 
@@ -261,7 +260,7 @@ public class EnemyController : MonoBehaviour
 
 		StopAllAutomaticSound ();
 
-		status = 1;
+		status = (int)Constants.EnemyStatus.Death;
 		agent.enabled = false;
 		bipedScript.enabled = false;
 		// Above 120 degrees the Death animation plays, otherwise Dying.

@@ -41,19 +41,19 @@ public class EyeController : MonoBehaviour {
 
 	private void Look()
 	{
-		if (!playerScript.ready ||playerScript.status == 1) {
+		if (!playerScript.ready ||playerScript.status == (int)Constants.PlayerStatus.Death) {
 			return;
 		}
 		RaycastHit hit;
-		// Walls on layer 10 block the rays, so the hunter is seen only when nothing is in between.
-		int layerMask = 1<<10 | 1<<8;
+		// Obstacles block the rays, so the hunter is seen only when nothing is in between.
+		int layerMask = 1<<(int)Constants.ObjectLayers.Obstacle | 1<<(int)Constants.ObjectLayers.Player;
 		
 		for (int i = 1; i < (numberRay+1); i++) {
 			// Rays step Angle/numberRay apart from -Angle/2; with 60 and 20, from -30 to 27
 			// degrees in steps of 3.
 			Vector3 fwd = Quaternion.Euler (0f, -Angle / 2 + (i - 1) * Angle / numberRay, 0f) * transform.forward;
 			if (Physics.Raycast (transform.position, fwd, out hit, Radius, layerMask)) {
-				if (hit.transform.gameObject.layer == 8) {//hunter
+				if (hit.transform.gameObject.layer == (int)Constants.ObjectLayers.Player) {
 					enemyScript.RunToDestination ();
 				}
 				

@@ -7,8 +7,8 @@ public class GrenenadeCollider : MonoBehaviour {
 	
 	void OnTriggerEnter(Collider collider)
     { 
-        // Only colliders on layer 9 take grenade damage.
-        if (collider.gameObject.layer != 9) {
+        // Only enemy colliders take grenade damage.
+        if (collider.gameObject.layer != (int)Constants.ObjectLayers.Enemy) {
             return; // Not anything
         }
         
