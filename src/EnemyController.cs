@@ -96,8 +96,8 @@ public class EnemyController : MonoBehaviour
 			DestroyImmediate (healthBar.gameObject);
 		}
 
-		string bulletResPath = Constants.PROPS_PATH ["Health"].ToString ();
-		GameObject go = Resources.Load (bulletResPath) as GameObject;
+		string healthBarResPath = Constants.PROPS_PATH ["Health"].ToString ();
+		GameObject go = Resources.Load (healthBarResPath) as GameObject;
 		GameObject newHealthBar = GameObject.Instantiate (go, 
 			                          Vector3.zero, Quaternion.identity)
 									  as GameObject;
@@ -247,8 +247,8 @@ public class EnemyController : MonoBehaviour
 				Death ((float)message ["collisionAngle"]);
 			}
 			// Example: 40 health of 100 gives 0.4 of the bar.
-			float bloodRadio = health * 1.0f / _maxHealth;
-			SubBlood (bloodRadio);
+			float bloodRatio = health * 1.0f / _maxHealth;
+			SubBlood (bloodRatio);
 
 			_audio.PlayOneShot (hurtSound, 1f);
 		}

@@ -487,10 +487,10 @@ public class GameController : MonoBehaviour
 	public void Shoot_OnDown()
 	{	
 		int currentAmmo = playerScript.GetGunAmmo();
-		// Status 1 is read here as out of ammo; firing also waits for the gun's rate of fire
-		// through _nextFireTime.
-		bool isOutOfAmmo = playerScript.status == 1;
-		bool isShooting = !isOutOfAmmo && !_throwing && currentAmmo > 0 && Time.time >= _nextFireTime;
+		// A downed player can't fire; firing also waits for the gun's rate of fire through
+		// _nextFireTime.
+		bool isDead = playerScript.status == (int)Constants.PlayerStatus.Death;
+		bool isShooting = !isDead && !_throwing && currentAmmo > 0 && Time.time >= _nextFireTime;
 		if (!isShooting) {
 			// An empty trigger press starts one reload; _reloading stays set until
 			// PlayerReloadAmmoEnd arrives, which blocks repeat reloads and movement.
@@ -649,9 +649,9 @@ public class GameController : MonoBehaviour
 	
 	public void UpdateAmmoViewUI() 
 	{
-		int gunCurentAmmo = playerScript.GetGunAmmo();
+		int gunCurrentAmmo = playerScript.GetGunAmmo();
 		int gunMaxAmmo = playerScript.GetGunMaxAmmo();
-		_ammoText.text = gunCurentAmmo.ToString() + "/" + gunMaxAmmo.ToString();
+		_ammoText.text = gunCurrentAmmo.ToString() + "/" + gunMaxAmmo.ToString();
 	}
 	
 	private void UpdateGrenadeViewUI()
@@ -809,12 +809,12 @@ public class GameController : MonoBehaviour
 	public void SetBackgroundMusic() 
 	{
 		Transform settingPanel = viewSetting.transform.FindChild("Panel");
-		Slider value = settingPanel.FindChild("slideBgMusic").GetComponent<Slider>();
+		Slider bgMusicSlider = settingPanel.FindChild("slideBgMusic").GetComponent<Slider>();
 		// Slider value is saved as the 0..1 music volume read in Start.
-		EncryptedPlayerPrefs.SetFloat("DATAKEY_BGSOUND_VOLUME", value.value);
+		EncryptedPlayerPrefs.SetFloat("DATAKEY_BGSOUND_VOLUME", bgMusicSlider.value);
 		
 		// Update music volume
-		_music.volume = value.value;	
+		_music.volume = bgMusicSlider.value;	
 	}
 
 	public void SetSound()
