@@ -1,5 +1,5 @@
-// Stand-ins for Unity 5's UnityEngine.UI widgets, its Advertisements package and the
-// UnityEngine.SocialPlatforms namespace: only what the level's scripts use.
+// Stand-ins for Unity 5's UnityEngine.UI widgets and its Advertisements package: only what the
+// level's scripts use.
 using System;
 
 namespace UnityEngine.UI
@@ -37,10 +37,4 @@ namespace UnityEngine.Advertisements
 		public static bool IsReady(string placementId) => ready;
 		public static void Show(string placementId, ShowOptions options) => options.resultCallback(result);
 	}
-}
-
-namespace UnityEngine.SocialPlatforms
-{
-	// Placeholder: the level names this namespace and uses nothing in it.
-	class Placeholder { }
 }
